@@ -286,9 +286,9 @@ public static class InternetBackupSynchronizer
             changed = true;
         }
 
-        // In Internal mode neither a target port nor a separate backup router is kept, even when
+        // In UsbMobile mode neither a target port nor a separate backup router is kept, even when
         // both refer to existing devices.
-        if (backup.Mode == InternetBackupMode.Internal && (backup.TargetPortId.HasValue || backup.BackupRouterId.HasValue))
+        if (backup.Mode == InternetBackupModeItem.UsbMobile && (backup.TargetPortId.HasValue || backup.BackupRouterId.HasValue))
         {
             backup.TargetPortId = null;
             backup.BackupRouterId = null;

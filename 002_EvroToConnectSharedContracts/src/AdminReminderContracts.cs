@@ -212,3 +212,7 @@ public sealed class SaveAdminReminderRequest
     public AdminReminderItem Reminder { get; set; } = new();
     public string Actor { get; set; } = "";
 }
+
+public class AdminReminderHistoryItem
+{
+}

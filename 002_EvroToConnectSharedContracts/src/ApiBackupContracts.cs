@@ -182,3 +182,11 @@ public sealed class ApiBackupAuditEntry
     public string DisplayName =>
         $"{AtUtc.ToLocalTime():dd.MM.yyyy HH:mm:ss} · {Action} · {User} @ {Machine} · {Detail}";
 }
+
+public class ApiBackupInfoItem
+{
+}
+
+public class ApiBackupExplorerRequest
+{
+}

@@ -246,3 +246,31 @@ public sealed class HomepageDeploymentSettingsResponse
     public HomepageSettingsItem Settings { get; set; } = new();
     public List<HomepagePublicPriceItem> PrivatePrices { get; set; } = [];
 }
+
+public class HomepageContactPublicRequest
+{
+}
+
+public class HomepageAnalyticsRelayEvent
+{
+}
+
+public class HomepageContactRecord
+{
+}
+
+public class HomepageOfficeHoursItem
+{
+}
+
+public class HomepageBookableSlotItem
+{
+}
+
+public class HomepageAppointmentPublicRequest
+{
+}
+
+public class HomepagePublicPriceItem
+{
+}

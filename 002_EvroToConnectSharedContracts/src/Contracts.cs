@@ -121,3 +121,11 @@ public sealed class ClientMemoryModuleSnapshot
         ? $"{speed} MHz"
         : "-";
 }
+
+public class ClientPhysicalDiskSnapshot
+{
+}
+
+public class ClientGraphicsAdapterSnapshot
+{
+}

@@ -665,3 +665,15 @@ public class UpdateClientAdminPinRequest
 {
     public string Pin { get; set; } = "";
 }
+
+public class CompanyIdentitySettingsItem
+{
+}
+
+public class MailDeliverySettingsItem
+{
+}
+
+public class PasswordPolicySettingsItem
+{
+}

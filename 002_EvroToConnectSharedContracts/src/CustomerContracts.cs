@@ -641,9 +641,11 @@ public sealed class Microsoft365ClientSecretStatus
     public string Message { get; init; } = "";
 
     [JsonIgnore]
-    public bool NeedsAttention => State is Microsoft365ClientSecretState.NeedsRotation
-        or Microsoft365ClientSecretState.Expiring
+    public bool NeedsAttention => State is Microsoft365ClientSecretState.Urgent
+        or Microsoft365ClientSecretState.Alarm
+        or Microsoft365ClientSecretState.Critical
+        or Microsoft365ClientSecretState.Warning
         or Microsoft365ClientSecretState.Expired
-        or Microsoft365ClientSecretState.MissingExpiration
-        or Microsoft365ClientSecretState.Incomplete;
+        or Microsoft365ClientSecretState.MissingExpiry
+        or Microsoft365ClientSecretState.Missing;
 }

@@ -83,3 +83,7 @@ public class CustomerDocumentClientRequest
     public string Token { get; set; } = "";
     public string WindowsUser { get; set; } = "";
 }
+
+public class CustomerDocumentItem
+{
+}

@@ -154,3 +154,13 @@ public static class CustomerOnboardingCatalog
         onboarding.Items = result;
     }
 }
+
+public class CustomerOnboardingTemplateItem
+{
+    public string Key { get; set; } = "";
+    public string Group { get; set; } = "";
+    public string Title { get; set; } = "";
+    public string Description { get; set; } = "";
+    public bool Active { get; set; }
+    public int SortOrder { get; set; }
+}

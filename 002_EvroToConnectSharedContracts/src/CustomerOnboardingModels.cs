@@ -24,3 +24,11 @@ public class CustomerOnboardingItem
     public string Notes { get; set; } = "";
     public string UpdatedBy { get; set; } = "";
 }
+
+public class CustomerOnboardingChecklistItem
+{
+    public string Key { get; set; } = "";
+    public string Group { get; set; } = "";
+    public string Title { get; set; } = "";
+    public string Description { get; set; } = "";
+}

@@ -115,10 +115,12 @@ public enum NetworkPlanCheckState
 public enum NetworkRoleItem
 {
     /// <summary>
-    /// Value 1 is skipped. DefaultGateway is 2, and the members after it continue at 3, 4 and 5, so
+    /// Value 1 is the retired InternetBackup role, kept only so that stored rows can be recognised
+    /// and stripped. DefaultGateway is 2, and the members after it continue at 3, 4 and 5, so
     /// stored numbers stay stable.
     /// </summary>
     InternetUplink = 0,
+    InternetBackup = 1,
     DefaultGateway = 2,
     DhcpServer,
     DnsServer,

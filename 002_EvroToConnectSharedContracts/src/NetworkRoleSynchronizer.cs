@@ -206,18 +206,18 @@ public static class NetworkRoleSynchronizer
 
         // Internet access prefers the first router over the first firewall. The default gateway
         // below prefers the reverse.
-        if (GetAssignment(site, NetworkRoleItem.InternetAccess) == null)
+        if (GetAssignment(site, NetworkRoleItem.InternetUplink) == null)
         {
             var router = site.Routers.FirstOrDefault();
             var firewall = site.Firewalls.FirstOrDefault();
             if (router != null)
             {
-                SetAssignment(site, NetworkRoleItem.InternetAccess, null, RouterDeviceType, router.Id);
+                SetAssignment(site, NetworkRoleItem.InternetUplink, null, RouterDeviceType, router.Id);
                 changed = true;
             }
             else if (firewall != null)
             {
-                SetAssignment(site, NetworkRoleItem.InternetAccess, null, FirewallDeviceType, firewall.Id);
+                SetAssignment(site, NetworkRoleItem.InternetUplink, null, FirewallDeviceType, firewall.Id);
                 changed = true;
             }
         }

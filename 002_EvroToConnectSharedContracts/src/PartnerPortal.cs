@@ -482,3 +482,35 @@ public static class PartnerWorkCategoryValues
         Other
     ];
 }
+
+public class EmployeeServiceLinkItem
+{
+}
+
+public class PartnerOrganizationAdminItem
+{
+}
+
+public class PartnerChangeRequestItem
+{
+}
+
+public class PartnerTechnicianAdminItem
+{
+}
+
+public class PartnerCustomerListItem
+{
+}
+
+public class PartnerSiteSummaryItem
+{
+}
+
+public class PartnerPublicChangeItem
+{
+}
+
+public class PartnerDeviceSummaryItem
+{
+}

@@ -202,3 +202,13 @@ public sealed class PrivateSupportPriceListResponse
     public string GeneralNotice { get; set; } = "";
     public string EmergencyNotice { get; set; } = "";
 }
+
+public sealed class PrivateSupportPriceItem
+{
+    public string Code { get; set; } = "";
+    public string Name { get; set; } = "";
+    public string Category { get; set; } = "";
+    public string PriceText { get; set; } = "";
+    public string Description { get; set; } = "";
+    public int SortOrder { get; set; }
+}

@@ -313,3 +313,19 @@ public sealed class PrivateCustomerPublicRelayStatusResponse : ApiResult
     public string RelayVersion { get; set; } = "";
     public string RelayMachineName { get; set; } = "";
 }
+
+public class PrivateCustomerDailyOfferItem
+{
+}
+
+public class ShopPublicProductItem
+{
+}
+
+public sealed class PrivateSupportCompanyInfoResponse : ApiResult
+{
+    public string CompanyName { get; set; } = "";
+    public string Phone { get; set; } = "";
+    public string Email { get; set; } = "";
+    public string Website { get; set; } = "";
+}

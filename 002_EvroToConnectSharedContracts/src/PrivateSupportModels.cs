@@ -186,6 +186,13 @@ namespace EvroTo.Connect.Shared.Contracts
         public string Summary { get; set; } = "";
     }
 
+    public class PrivateCustomerIdentity
+    {
+        public string FirstName { get; set; } = "";
+        public string LastName { get; set; } = "";
+        public string ComputerName { get; set; } = "";
+    }
+
     public sealed class PrivateDiagnosticSubmitRequest : PrivateCustomerIdentity
     {
         // Momentaufnahme beim Senden.

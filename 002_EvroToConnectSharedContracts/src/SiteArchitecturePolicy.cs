@@ -17,7 +17,7 @@ public static class SiteArchitecturePolicy
         }
 
         architecture.Preset = preset;
-        architecture.IsConfigured = preset != SiteArchitecturePresetItem.NotConfigured;
+        architecture.IsConfigured = preset != SiteArchitecturePresetItem.Unspecified;
 
         switch (preset)
         {
@@ -66,13 +66,13 @@ public static class SiteArchitecturePolicy
             case SiteArchitecturePresetItem.Custom:
                 architecture.IsConfigured = true;
                 break;
-            case SiteArchitecturePresetItem.NotConfigured:
+            case SiteArchitecturePresetItem.Unspecified:
             default:
                 architecture.IsConfigured = false;
                 break;
         }
 
-        // Custom and NotConfigured keep whatever count was stored, so this clamp keeps any stored
+        // Custom and Unspecified keep whatever count was stored, so this clamp keeps any stored
         // value within one or two routers, e.g. 0 becomes 1 and 3 becomes 2.
         if (architecture.ExpectedRouterCount < 1)
         {
@@ -172,7 +172,7 @@ public static class SiteArchitecturePolicy
             ? " · 5G an " + GetMobileBackupPlacementName(architecture.MobileBackupPlacement)
             : "";
 
-        var agentPart = architecture.SiteAgentMode != SiteAgentDeploymentModeItem.NotRequired
+        var agentPart = architecture.SiteAgentMode != SiteAgentDeploymentModeItem.None
             ? " · " + GetSiteAgentModeName(architecture.SiteAgentMode)
             : "";
 

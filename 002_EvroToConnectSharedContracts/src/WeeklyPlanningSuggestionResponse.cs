@@ -26,3 +26,7 @@ public sealed class WeeklyPlanningSuggestionResponse : ApiResult
     public int HorizonDays { get; set; }
     public List<WeeklyPlanningSuggestionItem> Suggestions { get; set; } = new();
 }
+
+public class WeeklyPlanningSuggestionItem
+{
+}

@@ -254,3 +254,11 @@ public class WorkstationAssistantAgentProgressRequest
     public string Message { get; set; } = "";
     public List<WorkstationAssistantActionResultItem> Results { get; set; } = new();
 }
+
+public class WorkstationAssistantActionResultItem
+{
+}
+
+public class WorkstationAssistantAgentCommandItem
+{
+}

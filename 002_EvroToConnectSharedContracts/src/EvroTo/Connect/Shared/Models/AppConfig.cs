@@ -8,3 +8,7 @@ public class AppConfig
     public string CompanyName { get; set; } = "Musterfirma Systemhaus";
     public List<DashboardCard> Dashboard { get; set; } = new();
 }
+
+public class DashboardCard
+{
+}
