@@ -8,6 +8,7 @@ using EvroTo.Connect.Shared.Contracts;
 using Microsoft.Win32;
 
 namespace EvroTo.Connect.PrivateSupport.Services;
+using MigraDoc = MigraDocCore;
 
 /// <summary>
 /// PDF-Bericht der PC-Diagnose für Privatkunden.
@@ -46,7 +47,8 @@ public static class PrivateDiagnosticPdfService
             if (!string.IsNullOrWhiteSpace(logoPath))
             {
                 var logoParagraph = section.AddParagraph();
-                var image = logoParagraph.AddImage(logoPath);
+                MigraDoc.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.ImageSourceImpl ??= new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
+                var image = logoParagraph.AddImage(MigraDoc.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.FromFile(logoPath));
                 image.LockAspectRatio = true;
                 // 15.8 cm is close to the 18.2 cm usable width (21 cm A4 minus 2 × 1.4 cm
                 // margins); the aspect lock derives the height.
