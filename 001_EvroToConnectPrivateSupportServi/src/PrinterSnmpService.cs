@@ -83,8 +83,8 @@ public static class PrinterSnmpService
     {
         var requestId = Random.Shared.Next(1, int.MaxValue);
         var bindings = oids.SelectMany(oid => Tlv(0x30, [.. Tlv(0x06, EncodeOid(oid)), 0x05, 0x00])).ToArray();
-        var pdu = Tlv(0xA0, [.. EncodeInteger(requestId), .. EncodeInteger(0), .. EncodeInteger(0), .. Tlv(0x30, bindings)]);
-        var message = Tlv(0x30, [.. EncodeInteger(0), .. Tlv(0x04, Encoding.ASCII.GetBytes(Community)), .. pdu]);
+        var pdu = Tlv(0xA0, [.. Tlv(0x02, EncodeInteger(requestId)), .. Tlv(0x02, [0]), .. Tlv(0x02, [0]), .. Tlv(0x30, bindings)]);
+        var message = Tlv(0x30, [.. Tlv(0x02, [0]), .. Tlv(0x04, Encoding.ASCII.GetBytes(Community)), .. pdu]);
 
         using var udp = new UdpClient(AddressFamily.InterNetwork);
         udp.Client.ReceiveTimeout = TimeoutMilliseconds;
