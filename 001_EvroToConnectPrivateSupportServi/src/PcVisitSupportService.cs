@@ -22,7 +22,7 @@ public sealed class PcVisitSupportService
         {
             using var client = new HttpClient { Timeout = TimeSpan.FromMinutes(2) };
             client.DefaultRequestHeaders.UserAgent.ParseAdd("Mozilla/5.0 EvroTo-Soforthilfe/1.0");
-            var bytes = await client.GetByteArrayAsync(DownloadUrl);
+            var bytes = await client.GetByteArrayAsync(Environment.GetEnvironmentVariable("SOFORTHILFE_PCVISIT_URL") ?? DownloadUrl);
             if (bytes.Length < 100_000)
                 throw new InvalidDataException("Das pcvisit-Kundenmodul wurde nicht vollständig geladen.");
             await File.WriteAllBytesAsync(file, bytes);

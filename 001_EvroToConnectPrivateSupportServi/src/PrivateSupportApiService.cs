@@ -14,8 +14,8 @@ public sealed class PrivateSupportApiService
     {
         // The internal server gets the longer timeout because all submissions go there, while the
         // relay serves only reads.
-        _internalHttpClient = CreateClient(InternalApiBaseUrl, TimeSpan.FromSeconds(35));
-        _publicHttpClient = CreateClient(PublicRelayBaseUrl, TimeSpan.FromSeconds(20));
+        _internalHttpClient = CreateClient(Environment.GetEnvironmentVariable("SOFORTHILFE_API_URL") ?? InternalApiBaseUrl, TimeSpan.FromSeconds(35));
+        _publicHttpClient = CreateClient(Environment.GetEnvironmentVariable("SOFORTHILFE_RELAY_URL") ?? PublicRelayBaseUrl, TimeSpan.FromSeconds(20));
     }
 
 
@@ -89,8 +89,8 @@ public sealed class PrivateSupportApiService
     {
         var trimmed = (value ?? string.Empty).Trim();
         // Absolute inputs pass through unchanged; only relative paths are joined to the internal
-        // base address, never to the relay.
-        if (Uri.TryCreate(trimmed, UriKind.Absolute, out var absolute)) return absolute.ToString();
+        // base address, never to the relay. A leading slash is a path, not a Unix file URI.
+        if (!trimmed.StartsWith('/') && Uri.TryCreate(trimmed, UriKind.Absolute, out var absolute)) return absolute.ToString();
         // Without the leading slash a relative path would still resolve against the base, but the
         // slash keeps paths like "api/x" and "/api/x" equal.
         if (!trimmed.StartsWith('/')) trimmed = "/" + trimmed;

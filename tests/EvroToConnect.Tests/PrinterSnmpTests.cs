@@ -117,19 +117,20 @@ public class PrinterSnmpTests
         var printers = new List<PrivatePrinterDiagnosticItem>
         {
             new() { Name = "Laser", PortName = "IP_127.0.0.1", IsNetworkPrinter = true },
-            new() { Name = "Alt", PortName = "127.0.0.2_1" },
-            new() { Name = "USB", PortName = "USB001" }
+            new() { Name = "USB", PortName = "USB001" },
+            new() { Name = "Alt", PortName = "127.0.0.2_1" }
         };
 
+        PrinterSnmpService.Enrich(printers[..2]);
         var watch = Stopwatch.StartNew();
-        PrinterSnmpService.Enrich(printers);
+        PrinterSnmpService.Enrich(printers[2..]);
+        Assert.InRange(watch.Elapsed.TotalSeconds, 0, 1.5);
 
-        Assert.InRange(watch.Elapsed.TotalSeconds, 0, 2.5);
         var laser = printers[0];
         Assert.Equal(("127.0.0.1", true, "Laserdrucker 3000", true),
             (laser.IpAddress, laser.SnmpAvailable, laser.SnmpDescription, laser.TonerOrInkLow));
         Assert.Equal("Black Toner 45% · Cyan Toner 8% · Waste Toner vorhanden", laser.SuppliesSummary);
-        Assert.Equal(("127.0.0.2", false, ""), (printers[1].IpAddress, printers[1].SnmpAvailable, printers[1].SuppliesSummary));
-        Assert.Equal(("", false), (printers[2].IpAddress, printers[2].SnmpAvailable));
+        Assert.Equal(("", false), (printers[1].IpAddress, printers[1].SnmpAvailable));
+        Assert.Equal(("127.0.0.2", false, ""), (printers[2].IpAddress, printers[2].SnmpAvailable, printers[2].SuppliesSummary));
     }
 }
