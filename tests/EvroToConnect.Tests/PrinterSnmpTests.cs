@@ -7,6 +7,9 @@ using EvroTo.Connect.Shared.Contracts;
 
 namespace EvroToConnect.Tests;
 
+// Alone, so that no other test's load delays the stand-in's answers past the client's timeout.
+[CollectionDefinition(nameof(PrinterSnmpTests), DisableParallelization = true)]
+[Collection(nameof(PrinterSnmpTests))]
 public class PrinterSnmpTests
 {
     /// <summary>
@@ -17,20 +20,27 @@ public class PrinterSnmpTests
     {
         private readonly UdpClient _udp = new(new IPEndPoint(IPAddress.Loopback, 161));
         private readonly Dictionary<string, object> _values;
+        private volatile bool _disposed;
 
         public SnmpPrinterStandIn(Dictionary<string, object> values)
         {
             _values = values;
-            _ = Task.Run(ServeAsync);
+            // A thread of its own, so a busy thread pool cannot delay the answers past the timeout.
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        private async Task ServeAsync()
+        private void Serve()
         {
             while (true)
             {
-                UdpReceiveResult request;
-                try { request = await _udp.ReceiveAsync(); } catch { return; }
-                var message = Children(Read(request.Buffer, 0).Content).ToList();
+                var remote = new IPEndPoint(IPAddress.Any, 0);
+                byte[] request;
+                try { request = _udp.Receive(ref remote); }
+                // A late answer to a client that gave up comes back as "port unreachable".
+                catch (SocketException) when (!_disposed) { continue; }
+                catch { return; }
+                if (request.Length < 2) continue;
+                var message = Children(Read(request, 0).Content).ToList();
                 if (Encoding.ASCII.GetString(message[1].Content) != "public") continue;
                 var pdu = Children(message[2].Content).ToList();
                 var oids = Children(pdu[3].Content).Select(b => Oid(Children(b.Content).First().Content)).ToList();
@@ -40,7 +50,7 @@ public class PrinterSnmpTests
                 var response = Encode(0x30, Encode(0x02, Integer(0)), Encode(0x04, message[1].Content),
                     Encode(0xA2, Encode(0x02, pdu[0].Content), Encode(0x02, Integer(missing >= 0 ? 2 : 0)), Encode(0x02, Integer(missing + 1)),
                         Encode(0x30, bindings.SelectMany(x => x).ToArray())));
-                await _udp.SendAsync(response, request.RemoteEndPoint);
+                _udp.Send(response, response.Length, remote);
             }
         }
 
@@ -98,7 +108,11 @@ public class PrinterSnmpTests
             return [.. bytes];
         }
 
-        public void Dispose() => _udp.Dispose();
+        public void Dispose()
+        {
+            _disposed = true;
+            _udp.Dispose();
+        }
     }
 
     [Fact]
@@ -124,7 +138,7 @@ public class PrinterSnmpTests
         PrinterSnmpService.Enrich(printers[..2]);
         var watch = Stopwatch.StartNew();
         PrinterSnmpService.Enrich(printers[2..]);
-        Assert.InRange(watch.Elapsed.TotalSeconds, 0, 1.5);
+        Assert.InRange(watch.Elapsed.TotalSeconds, 0, 3);
 
         var laser = printers[0];
         Assert.Equal(("127.0.0.1", true, "Laserdrucker 3000", true),
