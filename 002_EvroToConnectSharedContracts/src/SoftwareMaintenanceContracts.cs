@@ -117,7 +117,7 @@ public static class SoftwareMaintenanceNotificationSchedule
     }
 
     /// <summary>
-    /// Never later than GetReminderStart: earlier of one hour before close and the first reminder
+    /// Never earlier than GetReminderStart: later of one hour before close and the first reminder
     /// start.
     /// </summary>
     public static DateTime GetFinalReminderStart(DateTime maintenanceDate, string? closeTime)
@@ -126,9 +126,8 @@ public static class SoftwareMaintenanceNotificationSchedule
         var close = date.Add(ParseCloseTime(closeTime));
         var oneHour = close.AddHours(-1);
         var reminderStart = GetReminderStart(date, closeTime);
-        // Example: close 18:00 gives 17:00 vs 08:00, so 08:00; only a close before 09:00 makes the
-        // one-hour mark the earlier one.
-        return oneHour < reminderStart ? oneHour : reminderStart;
+        // Example: close 18:00 gives 17:00 vs 08:00, so 17:00.
+        return oneHour > reminderStart ? oneHour : reminderStart;
     }
 }
 

@@ -122,4 +122,36 @@ public class MaintenanceTests
         Assert.Equal("infra:usvups:0f8fad5b-d9cb-469f-a165-70867728950e", MaintenanceHistoryKeys.ForInfrastructure("USV/UPS", id));
         Assert.Equal("infra:device:0f8fad5b-d9cb-469f-a165-70867728950e", MaintenanceHistoryKeys.ForInfrastructure(null!, id));
     }
+
+    [Fact]
+    public void SoftwareMaintenanceDueDatesCountFromCompletion()
+    {
+        var completed = new DateTime(2026, 12, 14, 16, 0, 0);
+        DateTime Next(string schedule, int weeks = 6) =>
+            SoftwareMaintenanceScheduleCalculator.CalculateNextDueDate(new SoftwareMaintenanceItem { Schedule = schedule, IntervalWeeks = weeks }, completed);
+
+        Assert.Equal(new DateTime(2027, 1, 14), Next(" monatlich "));
+        Assert.Equal(new DateTime(2027, 3, 14), Next("unbekannt"));
+        Assert.Equal(new DateTime(2027, 12, 14), Next("Jährlich"));
+        Assert.Equal(new DateTime(2026, 12, 21), Next("Alle X Wochen", 0));
+        Assert.Equal(new DateTime(2027, 1, 1), Next("Fester Quartalsbeginn"));
+        Assert.Equal(new DateTime(2027, 4, 1), SoftwareMaintenanceScheduleCalculator.GetNextQuarterWorkday(new DateTime(2027, 1, 1)));
+        Assert.Equal(new DateTime(2028, 7, 3), SoftwareMaintenanceScheduleCalculator.GetNextQuarterWorkday(new DateTime(2028, 4, 3)));
+    }
+
+    [Fact]
+    public void SoftwareMaintenanceRemindersStartBeforeTheCloseTime()
+    {
+        Assert.Equal(("09:05", "18:00", "18:00", "07:30"), (
+            SoftwareMaintenanceNotificationSchedule.NormalizeCloseTime("9:5"),
+            SoftwareMaintenanceNotificationSchedule.NormalizeCloseTime("25:00"),
+            SoftwareMaintenanceNotificationSchedule.NormalizeCloseTime("2"),
+            SoftwareMaintenanceNotificationSchedule.NormalizeCloseTime(" 07:30 ")));
+
+        var day = new DateTime(2027, 3, 1, 13, 0, 0);
+        Assert.Equal(day.Date.AddHours(8), SoftwareMaintenanceNotificationSchedule.GetReminderStart(day, "18:00"));
+        Assert.Equal(day.Date.AddHours(17), SoftwareMaintenanceNotificationSchedule.GetFinalReminderStart(day, "18:00"));
+        Assert.Equal(day.Date.AddHours(6), SoftwareMaintenanceNotificationSchedule.GetReminderStart(day, "10:00"));
+        Assert.Equal(day.Date.AddHours(9), SoftwareMaintenanceNotificationSchedule.GetFinalReminderStart(day, "10:00"));
+    }
 }
