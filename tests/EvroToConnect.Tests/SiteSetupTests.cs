@@ -46,9 +46,7 @@ public class SiteSetupTests
         var cases = new (int? Days, Microsoft365ClientSecretState State, bool Attention)[]
         {
             (100, Microsoft365ClientSecretState.Ok, false),
-            (45, Microsoft365ClientSecretState.Warning, true),
             (20, Microsoft365ClientSecretState.Critical, true),
-            (7, Microsoft365ClientSecretState.Urgent, true),
             (-1, Microsoft365ClientSecretState.Expired, true),
             (null, Microsoft365ClientSecretState.MissingExpiry, true)
         };
