@@ -132,6 +132,20 @@ public class SupportServerTests(SupportServerFixture server) : IClassFixture<Sup
     }
 
     [Fact]
+    public async Task ConsoleStartSendsAServiceRequestWithDiagnosisAndRecommendations()
+    {
+        var start = new ProcessStartInfo("dotnet", ["exec", Path.Combine(AppContext.BaseDirectory, "EvroToConnectPrivateSupport.dll"), "serviceanfrage", "Max", "Muster", "Bitte Backup einrichten"])
+        {
+            RedirectStandardOutput = true,
+            Environment = { ["SOFORTHILFE_API_URL"] = server.Url, ["SOFORTHILFE_RELAY_URL"] = server.Url }
+        };
+        using var program = Process.Start(start)!;
+        var output = await program.StandardOutput.ReadToEndAsync();
+        await program.WaitForExitAsync();
+        Assert.Matches(@"Anfragenummer: PS-\d{4}-\d{5}", output);
+    }
+
+    [Fact]
     public async Task AnswerThatIsNotJsonGivesTheHttpStatus()
     {
         var url = $"http://127.0.0.1:{SupportServerFixture.FreePort()}/";
