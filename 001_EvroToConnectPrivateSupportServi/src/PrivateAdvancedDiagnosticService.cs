@@ -458,10 +458,11 @@ public static class PrivateAdvancedDiagnosticService
 
         for (var i = 0; i < drives.Count; i++)
         {
-            // Disks are matched to drives by position, not by identity: drive i takes physical
-            // disk i, and every drive beyond the last disk reuses the last one. With 3 drives and
-            // 1 disk, all three drives get the same model, SMART and wear values.
-            var p = physical[Math.Min(i, physical.Count - 1)];
+            // A drive takes the physical disk whose model matches the disk that Windows assigned to
+            // its volume; without a match it falls back to position: drive i takes physical disk i,
+            // and every drive beyond the last disk reuses the last one.
+            var p = physical.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Model) && x.Model.Equals(drives[i].DiskModel, StringComparison.OrdinalIgnoreCase))
+                ?? physical[Math.Min(i, physical.Count - 1)];
             drives[i].DiskModel = string.IsNullOrWhiteSpace(p.Model) ? drives[i].DiskModel : p.Model;
             drives[i].DiskStatus = string.IsNullOrWhiteSpace(p.Health) ? drives[i].DiskStatus : p.Health;
             drives[i].MediaType = p.MediaType;

@@ -326,14 +326,18 @@ public sealed class PrivatePcDiagnosticService
     {
         var model = "";
         var status = "OK";
+        var volumeDisks = new Dictionary<string, (string model, string status)>(StringComparer.OrdinalIgnoreCase);
         try
         {
-            using var searcher = new ManagementObjectSearcher("SELECT Model, Status FROM Win32_DiskDrive");
+            using var searcher = new ManagementObjectSearcher("SELECT DeviceID, Model, Status FROM Win32_DiskDrive");
             foreach (ManagementObject disk in searcher.Get())
             {
-                model = disk["Model"]?.ToString()?.Trim() ?? "";
-                status = disk["Status"]?.ToString()?.Trim() ?? "Unbekannt";
-                if (!string.IsNullOrWhiteSpace(model)) break;
+                var diskModel = disk["Model"]?.ToString()?.Trim() ?? "";
+                var diskStatus = disk["Status"]?.ToString()?.Trim() ?? "Unbekannt";
+                if (string.IsNullOrWhiteSpace(model)) { model = diskModel; status = diskStatus; }
+                foreach (ManagementObject partition in disk.GetRelated("Win32_DiskPartition"))
+                    foreach (ManagementObject volume in partition.GetRelated("Win32_LogicalDisk"))
+                        volumeDisks[volume["DeviceID"]?.ToString() ?? ""] = (diskModel, diskStatus);
             }
         }
         catch
@@ -347,6 +351,7 @@ public sealed class PrivatePcDiagnosticService
             {
                 if (!drive.IsReady || drive.DriveType != System.IO.DriveType.Fixed) continue;
                 var free = drive.TotalSize > 0 ? drive.AvailableFreeSpace * 100d / drive.TotalSize : 0;
+                var (diskModel, diskStatus) = volumeDisks.TryGetValue(drive.Name.TrimEnd('\\'), out var volumeDisk) ? volumeDisk : (model, status);
                 result.Add(new PrivateDriveDiagnosticItem
                 {
                     Name = drive.Name.TrimEnd('\\'),
@@ -354,8 +359,8 @@ public sealed class PrivatePcDiagnosticService
                     TotalBytes = drive.TotalSize,
                     FreeBytes = drive.AvailableFreeSpace,
                     FreePercent = free,
-                    DiskModel = model,
-                    DiskStatus = string.IsNullOrWhiteSpace(status) ? "Unbekannt" : status
+                    DiskModel = diskModel,
+                    DiskStatus = string.IsNullOrWhiteSpace(diskStatus) ? "Unbekannt" : diskStatus
                 });
             }
             catch
@@ -496,7 +501,7 @@ public sealed class PrivatePcDiagnosticService
             {
                 var id = item["HotFixID"]?.ToString()?.Trim() ?? "";
                 var raw = item["InstalledOn"]?.ToString()?.Trim() ?? "";
-                DateTime? when = DateTime.TryParse(raw, out var parsed) ? parsed : null;
+                DateTime? when = DateTime.TryParse(raw, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var parsed) ? parsed : null;
                 if (!string.IsNullOrWhiteSpace(id)) entries.Add((id, when));
             }
 

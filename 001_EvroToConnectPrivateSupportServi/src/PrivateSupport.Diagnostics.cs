@@ -204,8 +204,9 @@ public static class PrivateDiagnosticPdfService
             // A GUID in the name keeps concurrent report runs from sharing or overwriting one temp
             // file.
             var path = Path.Combine(Path.GetTempPath(), "EvroTo_Logo_" + Guid.NewGuid().ToString("N") + ".jpg");
+            using var logo = resource.Stream;
             using var file = File.Create(path);
-            resource.Stream.CopyTo(file);
+            logo.CopyTo(file);
             return path;
         }
         catch { return null; }
