@@ -42,8 +42,8 @@ public static class PrivateAdvancedDiagnosticService
         EnrichDriveDetails(d.Drives);
 
         progress?.Invoke(97, "Netzwerkdrucker und Verbrauchsdaten werden geprüft …");
-        // This must run before the Windows 11 check? No. The order that matters is that TPM,
-        // Secure Boot and Drives are set before GetWindows11Suitability reads them.
+        // The order that matters is that TPM, Secure Boot and Drives are set before
+        // GetWindows11Suitability reads them.
         PrinterSnmpService.Enrich(d.Printers);
         d.Windows11Suitability = GetWindows11Suitability(d);
     }
@@ -241,16 +241,16 @@ public static class PrivateAdvancedDiagnosticService
     {
         var browsers = new List<(string Name, int Count)>();
         var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        foreach (var item in new[] {
+        foreach (var (name, folder) in new[] {
             ("Microsoft Edge", Path.Combine(local, "Microsoft", "Edge", "User Data", "Default", "Extensions")),
             ("Google Chrome", Path.Combine(local, "Google", "Chrome", "User Data", "Default", "Extensions"))
         })
         {
             try
             {
-                if (!Directory.Exists(item.Item2)) continue;
-                var count = Directory.EnumerateDirectories(item.Item2).Count();
-                if (count > 0) browsers.Add((item.Item1, count));
+                if (!Directory.Exists(folder)) continue;
+                var count = Directory.EnumerateDirectories(folder).Count();
+                if (count > 0) browsers.Add((name, count));
             }
             catch { }
         }

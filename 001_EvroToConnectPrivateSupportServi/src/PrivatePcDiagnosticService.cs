@@ -55,31 +55,31 @@ public sealed class PrivatePcDiagnosticService
         snapshot.Antivirus = GetAntivirusProducts();
 
         var hotFix = GetLatestHotFix();
-        snapshot.LatestHotFix = hotFix.Item1;
-        snapshot.LatestHotFixInstalledAt = hotFix.Item2;
+        snapshot.LatestHotFix = hotFix.text;
+        snapshot.LatestHotFixInstalledAt = hotFix.installedAt;
 
         var firewall = GetFirewallState();
-        snapshot.FirewallEnabled = firewall.Item1;
-        snapshot.FirewallSummary = firewall.Item2;
+        snapshot.FirewallEnabled = firewall.enabled;
+        snapshot.FirewallSummary = firewall.summary;
 
         Report(38, "Netzwerkstatus wird geprüft");
         var network = GetPrimaryNetwork();
-        snapshot.PrimaryIpAddress = network.Item1;
-        snapshot.PrimaryGateway = network.Item2;
+        snapshot.PrimaryIpAddress = network.ip;
+        snapshot.PrimaryGateway = network.gateway;
 
         Report(50, "Windows-Ereignisprotokolle werden geprüft");
         var errors = GetRecentErrors();
-        snapshot.RecentSystemErrorCount = errors.Item1;
-        snapshot.RecentApplicationErrorCount = errors.Item2;
-        snapshot.LastEventSummary = errors.Item3;
+        snapshot.RecentSystemErrorCount = errors.system;
+        snapshot.RecentApplicationErrorCount = errors.application;
+        snapshot.LastEventSummary = errors.last;
         var eventLog = GetEventLogFootprint();
-        snapshot.EventLogBytes = eventLog.Item1;
-        snapshot.EventLogRecordCount = eventLog.Item2;
+        snapshot.EventLogBytes = eventLog.totalBytes;
+        snapshot.EventLogRecordCount = eventLog.recordCount;
 
         Report(62, "Speicherbelegung der TEMP-Ordner wird geprüft");
         var tempFootprint = GetTemporaryFileFootprint();
-        snapshot.TemporaryFileBytes = tempFootprint.Item1;
-        snapshot.TemporaryFileCount = tempFootprint.Item2;
+        snapshot.TemporaryFileBytes = tempFootprint.totalBytes;
+        snapshot.TemporaryFileCount = tempFootprint.fileCount;
 
         Report(72, "Festplatten und Volumes werden geprüft");
         snapshot.Drives = GetDrives();

@@ -488,8 +488,7 @@ public sealed class PrivateRecommendationService
     {
         string winVersion = (value ?? "").Trim();
         // This is a substring match, so "Windows 8" also matches "Windows 8.1". A Windows 11
-        // string never contains "Windows 10" or "Windows 1 " patterns that would match here, so it
-        // is not flagged.
+        // string contains none of these names, so it is not flagged.
         return winVersion.Contains("Windows 10", StringComparison.OrdinalIgnoreCase)
             || winVersion.Contains("Windows 8", StringComparison.OrdinalIgnoreCase)
             || winVersion.Contains("Windows 7", StringComparison.OrdinalIgnoreCase)
