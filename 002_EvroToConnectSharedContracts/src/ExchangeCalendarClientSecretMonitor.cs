@@ -61,14 +61,14 @@ public static class ExchangeCalendarClientSecretMonitor
             };
         }
 
-        // These literal bounds match the Microsoft365ClientSecretMonitor constants; changing only
-        // one set makes the two monitors grade the same day count differently.
+        // The bounds are the Microsoft365ClientSecretMonitor constants, so both monitors grade the
+        // same day count alike.
         var state = daysRemaining switch
         {
-            <= 7 => Microsoft365ClientSecretState.Urgent,
-            <= 14 => Microsoft365ClientSecretState.Alarm,
-            <= 30 => Microsoft365ClientSecretState.Critical,
-            <= 60 => Microsoft365ClientSecretState.Warning,
+            <= Microsoft365ClientSecretMonitor.UrgentDays => Microsoft365ClientSecretState.Urgent,
+            <= Microsoft365ClientSecretMonitor.AlarmDays => Microsoft365ClientSecretState.Alarm,
+            <= Microsoft365ClientSecretMonitor.CriticalDays => Microsoft365ClientSecretState.Critical,
+            <= Microsoft365ClientSecretMonitor.WarningDays => Microsoft365ClientSecretState.Warning,
             _ => Microsoft365ClientSecretState.Ok
         };
 

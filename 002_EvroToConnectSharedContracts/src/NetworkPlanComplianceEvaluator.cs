@@ -418,7 +418,7 @@ public static class NetworkPlanComplianceEvaluator
         var bytes = parsed.GetAddressBytes();
         if (bytes.Length != 4) return false;
         host = bytes[3];
-        return host >= 1 && host <= 254;
+        return host >= NetworkPlanIpRangeHelper.MinHost && host <= NetworkPlanIpRangeHelper.MaxHost;
     }
 
     private static bool TryParseIpv4(string? value, out IPAddress? parsed)

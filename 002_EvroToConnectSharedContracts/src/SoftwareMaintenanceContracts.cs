@@ -110,10 +110,10 @@ public static class SoftwareMaintenanceNotificationSchedule
     {
         var date = maintenanceDate.Date;
         var close = date.Add(ParseCloseTime(closeTime));
-        var four = close.AddHours(-4);
-        var eight = date.AddHours(8);
+        var fourHoursBeforeClose = close.AddHours(-4);
+        var eightOClock = date.AddHours(8);
         // Example: close 18:00 gives 14:00 vs 08:00, so 08:00; close 10:00 gives 06:00.
-        return four < eight ? four : eight;
+        return fourHoursBeforeClose < eightOClock ? fourHoursBeforeClose : eightOClock;
     }
 
     /// <summary>
@@ -124,10 +124,10 @@ public static class SoftwareMaintenanceNotificationSchedule
     {
         var date = maintenanceDate.Date;
         var close = date.Add(ParseCloseTime(closeTime));
-        var oneHour = close.AddHours(-1);
+        var oneHourBeforeClose = close.AddHours(-1);
         var reminderStart = GetReminderStart(date, closeTime);
         // Example: close 18:00 gives 17:00 vs 08:00, so 17:00.
-        return oneHour > reminderStart ? oneHour : reminderStart;
+        return oneHourBeforeClose > reminderStart ? oneHourBeforeClose : reminderStart;
     }
 }
 

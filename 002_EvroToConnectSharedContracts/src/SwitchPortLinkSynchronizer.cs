@@ -52,9 +52,9 @@ public static class SwitchPortLinkSynchronizer
                 // parent's port gets the child, and the child's own uplink port gets the parent.
                 if (childSwitch.UpstreamSwitchId is { } upstreamSwitchId && childSwitch.LocalUplinkPortNumber is { } localPortNumber)
                 {
-                    var parentSwitch = site.Switches.FirstOrDefault(x => x.Id == childSwitch.UpstreamSwitchId.Value);
+                    var parentSwitch = site.Switches.FirstOrDefault(x => x.Id == upstreamSwitchId);
                     if (parentSwitch is not null)
-                        Assign(site, childSwitch.Id, childSwitch.LocalUplinkPortNumber, parentSwitch.Id, null, "Switch-Uplink", parentSwitch.DisplayName, conflicts);
+                        Assign(site, childSwitch.Id, localPortNumber, parentSwitch.Id, null, "Switch-Uplink", parentSwitch.DisplayName, conflicts);
                 }
             }
             foreach (var d in site.AccessPoints ?? new()) Assign(site, d.SwitchId, d.SwitchPortNumber, d.Id, null, "Access Point", d.DisplayName, conflicts);

@@ -54,9 +54,9 @@ public static class WeeklyPlanningMatcher
             .Where(x => x.Active && x.AllowAutomaticSuggestions && x.Day == day)
             .AsEnumerable();
 
-        // These comparisons use exact, case-sensitive strings against the normalized mode and
-        // location. Any change to the values returned by Normalize must be made here too.
-        if (mode == "Vor Ort")
+        // These comparisons are exact and case-sensitive against the normalized mode and location,
+        // so they use the same constants that Normalize returns.
+        if (mode == PrivateMaintenanceModeValues.OnSite)
         {
             // Vor-Ort-Wartungen werden freitags nicht vorgeschlagen.
             if (day == DayOfWeek.Friday)
@@ -65,26 +65,26 @@ public static class WeeklyPlanningMatcher
             // On-site work needs a customer-appointment window at the customer or at a flexible
             // location.
             candidates = candidates.Where(x =>
-                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == "Privatkunden-Termine" &&
-                (WeeklyPlanningLocationValues.Normalize(x.Location) == "Beim Kunden" ||
-                 WeeklyPlanningLocationValues.Normalize(x.Location) == "Flexibel"));
+                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == WeeklyPlanningWindowTypeValues.PrivateAppointments &&
+                (WeeklyPlanningLocationValues.Normalize(x.Location) == WeeklyPlanningLocationValues.Customer ||
+                 WeeklyPlanningLocationValues.Normalize(x.Location) == WeeklyPlanningLocationValues.Flexible));
         }
-        else if (mode == "Otti / Büro")
+        else if (mode == PrivateMaintenanceModeValues.Otti)
         {
             // Office visits accept customer-appointment windows at the office location or at a
             // flexible location.
             candidates = candidates.Where(x =>
-                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == "Privatkunden-Termine" &&
-                (WeeklyPlanningLocationValues.Normalize(x.Location) == "Otti" ||
-                 WeeklyPlanningLocationValues.Normalize(x.Location) == "Flexibel"));
+                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == WeeklyPlanningWindowTypeValues.PrivateAppointments &&
+                (WeeklyPlanningLocationValues.Normalize(x.Location) == WeeklyPlanningLocationValues.Otti ||
+                 WeeklyPlanningLocationValues.Normalize(x.Location) == WeeklyPlanningLocationValues.Flexible));
         }
         else
         {
             // Any other mode, including remote, accepts both remote-work windows and appointment
             // windows, at any location.
             candidates = candidates.Where(x =>
-                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == "Privatkunden-Remote-Arbeiten" ||
-                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == "Privatkunden-Termine");
+                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == WeeklyPlanningWindowTypeValues.PrivateRemote ||
+                WeeklyPlanningWindowTypeValues.Normalize(x.Type) == WeeklyPlanningWindowTypeValues.PrivateAppointments);
         }
 
         // This uses the same ordering as GetCandidateWindows, so both lists rank windows the same
