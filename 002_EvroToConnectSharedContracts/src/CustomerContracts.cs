@@ -248,11 +248,11 @@ public static class MaintenanceScheduleCalculator
         // slot. A slot on referenceDate itself counts as due today.
         if (intervalMonths < 3)
         {
-            var monthHasStarted = new DateTime(referenceDate.Year, referenceDate.Month, 1);
-            var candidate = GetWeekdayInMonth(monthHasStarted.Year, monthHasStarted.Month, weekday, rule.WeekOfMonth).Date;
+            var monthStart = new DateTime(referenceDate.Year, referenceDate.Month, 1);
+            var candidate = GetWeekdayInMonth(monthStart.Year, monthStart.Month, weekday, rule.WeekOfMonth).Date;
             if (candidate >= referenceDate) return candidate;
-            var nextMonthHasStarted = monthHasStarted.AddMonths(1);
-            return GetWeekdayInMonth(nextMonthHasStarted.Year, nextMonthHasStarted.Month, weekday, rule.WeekOfMonth).Date;
+            var nextMonthStart = monthStart.AddMonths(1);
+            return GetWeekdayInMonth(nextMonthStart.Year, nextMonthStart.Month, weekday, rule.WeekOfMonth).Date;
         }
 
         // For quarter-based intervals, the first customer slot on or after referenceDate is used.

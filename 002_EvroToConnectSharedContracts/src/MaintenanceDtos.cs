@@ -13,7 +13,7 @@ public static class MaintenanceChecklistCatalog
         var normalized = (deviceType ?? "").Trim().ToLowerInvariant();
         // Only "Vor-Ort", in any letter case, counts as on-site. Any other value, including null
         // or "Remote", gives the remote checklist without the physical inspection steps.
-        var onSite = string.Equals(visitType, "Vor-Ort", StringComparison.OrdinalIgnoreCase);
+        var onSite = string.Equals(visitType, MaintenanceVisitTypes.OnSite, StringComparison.OrdinalIgnoreCase);
         var tasks = new List<string>();
 
         // Branches are checked top to bottom and only the first match adds tasks, so order decides
@@ -130,7 +130,7 @@ public sealed class ManualMaintenanceHistoryItem
     /// are not directly comparable without conversion.
     /// </summary>
     public DateTime CompletedAt { get; set; } = DateTime.Now;
-    public string VisitType { get; set; } = "Remote";
+    public string VisitType { get; set; } = MaintenanceVisitTypes.Remote;
     public string TechnicianName { get; set; } = "";
     public List<string> PerformedTasks { get; set; } = new();
     public string Notes { get; set; } = "";
@@ -166,7 +166,7 @@ public sealed class MaintenanceTaskItem
     public string SiteName { get; set; } = "";
     public string DeviceType { get; set; } = "";
     public string DeviceName { get; set; } = "";
-    public string VisitType { get; set; } = "Remote";
+    public string VisitType { get; set; } = MaintenanceVisitTypes.Remote;
     public DateTime? LastMaintenanceAt { get; set; }
     public DateTime? DueDate { get; set; }
     public string Interval { get; set; } = "";
@@ -184,7 +184,7 @@ public sealed class MaintenanceVisitGroupItem
 {
     public string CustomerNumber { get; set; } = "";
     public string CompanyName { get; set; } = "";
-    public string VisitType { get; set; } = "Remote";
+    public string VisitType { get; set; } = MaintenanceVisitTypes.Remote;
     public DateTime? DueDate { get; set; }
     public string CalendarRuleText { get; set; } = "";
     public string State { get; set; } = "Planned";

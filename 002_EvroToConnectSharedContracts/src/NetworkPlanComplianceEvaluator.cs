@@ -52,11 +52,11 @@ public static class NetworkPlanComplianceEvaluator
                     checks.Add(CreateRuleCheck(matching, "Gateway · " + network.Name, $"Gateway {value} entspricht dem Soll-Bereich {matching.IpRange}.", matching.IpRange, value, NetworkPlanCheckGroup.Network, true));
                 else
                 {
-                    var severity = HighestSeverity(gateway);
+                    var strictestRule = StrictestRule(gateway);
                     // An empty gateway cannot match any rule, so it is reported as undocumented,
                     // with the severity of the strictest gateway rule.
                     var actual = string.IsNullOrWhiteSpace(value) ? "nicht dokumentiert" : value;
-                    checks.Add(CreateRuleCheck(severity, "Gateway · " + network.Name, "Gateway " + actual + " entspricht nicht der verbindlichen Gateway-Vorgabe.", JoinRanges(gateway), actual, NetworkPlanCheckGroup.Network, false));
+                    checks.Add(CreateRuleCheck(strictestRule, "Gateway · " + network.Name, "Gateway " + actual + " entspricht nicht der verbindlichen Gateway-Vorgabe.", JoinRanges(gateway), actual, NetworkPlanCheckGroup.Network, false));
                 }
             }
 
@@ -64,10 +64,10 @@ public static class NetworkPlanComplianceEvaluator
             // DHCP rule. A missing or invalid bound fails, because it yields no host.
             if (network.DhcpEnabled && dhcp.Count > 0)
             {
-                var severity = HighestSeverity(dhcp);
+                var strictestRule = StrictestRule(dhcp);
                 var startOk = IsAddressInRules(network.DhcpRangeStart, dhcp);
                 var endOk = IsAddressInRules(network.DhcpRangeEnd, dhcp);
-                checks.Add(CreateRuleCheck(severity, "DHCP-Bereich · " + network.Name,
+                checks.Add(CreateRuleCheck(strictestRule, "DHCP-Bereich · " + network.Name,
                     startOk && endOk ? "Der dokumentierte DHCP-Bereich liegt im Soll-Bereich " + JoinRanges(dhcp) + "." : "Der dokumentierte DHCP-Bereich liegt nicht vollständig im vorgesehenen Soll-Bereich.",
                     JoinRanges(dhcp),
                     ValueOrMissing(network.DhcpRangeStart) + " - " + ValueOrMissing(network.DhcpRangeEnd),
@@ -101,9 +101,9 @@ public static class NetworkPlanComplianceEvaluator
             .ToList();
         if (required.Count == 0) return;
 
-        var severity = HighestSeverity(required);
+        var strictestRule = StrictestRule(required);
         var present = actualCount > 0;
-        var level = NetworkStandardRequirementLevels.Normalize(severity.RequirementLevel, severity.SeverityWhenDifferent);
+        var level = NetworkStandardRequirementLevels.Normalize(strictestRule.RequirementLevel, strictestRule.SeverityWhenDifferent);
         // A missing component counts as mandatory only when the strictest remaining rule is Muss;
         // otherwise it is reported as recommended.
         var message = present
@@ -111,7 +111,7 @@ public static class NetworkPlanComplianceEvaluator
             : (string.Equals(level, "Muss", StringComparison.Ordinal)
                 ? "Im verbindlichen Soll-Plan ist " + title + " als Muss-Komponente vorgesehen, im Standort aber nicht dokumentiert."
                 : "Im gewählten EvroTo Profil ist " + title + " empfohlen, im Standort aber nicht dokumentiert.");
-        checks.Add(CreateRuleCheck(severity, "Kernkomponente · " + title, message, "mindestens 1", actualCount.ToString(), group, present));
+        checks.Add(CreateRuleCheck(strictestRule, "Kernkomponente · " + title, message, "mindestens 1", actualCount.ToString(), group, present));
     }
 
     private static void EvaluateDuplicateIps(
@@ -162,8 +162,8 @@ public static class NetworkPlanComplianceEvaluator
             // matching rule, and no range lookup takes place.
             if (!TryParseIpv4(endpoint.IpAddress, out _))
             {
-                var severity = HighestSeverity(matchingRules);
-                checks.Add(CreateRuleCheck(severity, "IP-Zuordnung · " + endpoint.Name,
+                var strictestRule = StrictestRule(matchingRules);
+                checks.Add(CreateRuleCheck(strictestRule, "IP-Zuordnung · " + endpoint.Name,
                     string.IsNullOrWhiteSpace(endpoint.IpAddress) ? "Für " + endpoint.Name + " ist noch keine IPv4-Adresse dokumentiert." : "Die dokumentierte IP ‚" + endpoint.IpAddress + "‘ ist keine gültige IPv4-Adresse.",
                     JoinRanges(matchingRules), ValueOrMissing(endpoint.IpAddress), endpoint.Group, false,
                     endpoint.DeviceType, endpoint.DeviceId));
@@ -178,8 +178,8 @@ public static class NetworkPlanComplianceEvaluator
                     endpoint.DeviceType, endpoint.DeviceId));
             else
             {
-                var severity = HighestSeverity(matchingRules);
-                checks.Add(CreateRuleCheck(severity, "IP-Zuordnung · " + endpoint.Name,
+                var strictestRule = StrictestRule(matchingRules);
+                checks.Add(CreateRuleCheck(strictestRule, "IP-Zuordnung · " + endpoint.Name,
                     $"{endpoint.Name} verwendet {NormalizeIp(endpoint.IpAddress)}, vorgesehen ist {JoinRanges(matchingRules)}.",
                     JoinRanges(matchingRules), NormalizeIp(endpoint.IpAddress), endpoint.Group, false,
                     endpoint.DeviceType, endpoint.DeviceId));
@@ -334,7 +334,7 @@ public static class NetworkPlanComplianceEvaluator
         // Each other interface becomes its own endpoint with an empty type. It is only checked for
         // switch/port when it has some switch data. When the primary IP is empty, every interface
         // is added here.
-        foreach (var iface in list.Where(x => !(string.IsNullOrWhiteSpace(effectivePrimaryIp) ? false : string.Equals(NormalizeIp(x.IpAddress), NormalizeIp(effectivePrimaryIp), StringComparison.OrdinalIgnoreCase))))
+        foreach (var iface in list.Where(x => string.IsNullOrWhiteSpace(effectivePrimaryIp) || !string.Equals(NormalizeIp(x.IpAddress), NormalizeIp(effectivePrimaryIp), StringComparison.OrdinalIgnoreCase)))
             result.Add(new DocumentedEndpoint(name + " · " + iface.Name, "", iface.IpAddress, id, group, iface.SwitchId, iface.SwitchPortNumber, iface.SwitchId.HasValue || iface.SwitchPortNumber.HasValue));
     }
 
@@ -437,7 +437,7 @@ public static class NetworkPlanComplianceEvaluator
     /// First() throws on an empty sequence, so every caller checks that it has at least one rule.
     /// Ties on level are broken by the larger SeverityWhenDifferent.
     /// </summary>
-    private static EffectiveNetworkPlanRuleItem HighestSeverity(IEnumerable<EffectiveNetworkPlanRuleItem> rules)
+    private static EffectiveNetworkPlanRuleItem StrictestRule(IEnumerable<EffectiveNetworkPlanRuleItem> rules)
         => rules.OrderByDescending(RequirementRank).ThenByDescending(x => x.SeverityWhenDifferent).First();
 
     /// <summary>
